@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Mouse look: pitch is applied to this transform and yaw is applied to playerBody.
+/// </summary>
+public class PlayerLook : MonoBehaviour
+{
+    public float mouseSensibilityX = 100, mouseSensibilityY = 100;
+    public float minRotation = -90, maxRotation = 90;
+
+
+    [Header("Keyboard Camera Movement")]
+    public bool allowKeyboardViewMovement;
+    public Transform playerBody;
+    public float keySensibilityX = 100, keySensibilityY = 100;
+    public string horizontalView = "ViewHorizontal", verticalView = "ViewVertical";
+
+    float xRotation;
+
+    void Start()
+    {
+        Cursor.lockState = CursorLockMode.Locked;
+    }
+
+    void Update()
+    {
+        // Sensitivity is scaled by deltaTime, so the same mouse motion turns by different amounts
+        // at different frame rates.
+        float mouseX = Input.GetAxis("Mouse X") * mouseSensibilityX * Time.deltaTime;
+        float mouseY = Input.GetAxis("Mouse Y") * mouseSensibilityY * Time.deltaTime;
+
+
+        xRotation -= mouseY;
+        // Clamping the accumulated pitch stops the camera from flipping over the top or under the
+        // bottom.
+        xRotation = Mathf.Clamp(xRotation, minRotation, maxRotation);
+
+        transform.localRotation = Quaternion.Euler(xRotation, 0, 0);
+        playerBody.Rotate(Vector3.up * mouseX);
+
+
+        // Keyboard look shares xRotation with the mouse, so both respect the same clamp.
+        if (allowKeyboardViewMovement)
+        {
+            float horizontaView = Input.GetAxis(horizontalView) * keySensibilityX * Time.deltaTime;
+            float verticalView = Input.GetAxis(this.verticalView) * keySensibilityY * Time.deltaTime;
+
+
+            xRotation -= verticalView;
+            xRotation = Mathf.Clamp(xRotation, minRotation, maxRotation);
+
+            transform.localRotation = Quaternion.Euler(xRotation, 0, 0);
+            playerBody.Rotate(Vector3.up * horizontaView);
+        }
+
+
+
+
+    }
+}
