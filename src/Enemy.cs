@@ -142,3 +142,9 @@ public class Enemy : MonoBehaviour
         enemyAnimator.SetBool(shooting, false);
     }
 }
+
+public enum typeOfEnemy
+{
+    normal,
+    soldier
+}

@@ -77,15 +77,14 @@ public class OptionsMenu : MonoBehaviour
 
     public void ChangeMouseXSensibility(float sensibility)
     {
-        // The change is applied only while isInMenu is true, and it needs an object tagged Player
-        // in the loaded scene.
-        if (MainMenu.sharedInstance.isInMenu)
+        // The change is applied only in a level, where an object tagged Player holds the PlayerLook.
+        if (!MainMenu.sharedInstance.isInMenu)
             GameObject.FindGameObjectWithTag("Player").GetComponentInChildren<PlayerLook>().mouseSensibilityX = sensibility;
     }
 
     public void ChangeMouseYSensibility(float sensibility)
     {
-        if (MainMenu.sharedInstance.isInMenu)
+        if (!MainMenu.sharedInstance.isInMenu)
             GameObject.FindGameObjectWithTag("Player").GetComponentInChildren<PlayerLook>().mouseSensibilityY = sensibility;
     }
 }
