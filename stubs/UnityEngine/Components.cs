@@ -54,7 +54,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var value) && value;
     }
 
     public class AudioClip : Object
@@ -133,10 +132,10 @@ namespace UnityEngine.UI
     {
         public List<string> options = new List<string>();
         public int value;
-        public string captionText;
 
         public void ClearOptions() => options.Clear();
         public void AddOptions(List<string> newOptions) => options.AddRange(newOptions);
-        public void RefreshShownValue() => captionText = options[value];
+        // Nothing is drawn here.
+        public void RefreshShownValue() { }
     }
 }
