@@ -55,12 +55,11 @@ public class Host
         return o;
     }
 
-    static BoxCollider Box(GameObject o, Vector3 size, bool isTrigger = false)
+    static void Box(GameObject o, Vector3 size, bool isTrigger = false)
     {
         var box = o.AddComponent<BoxCollider>();
         box.size = size;
         box.isTrigger = isTrigger;
-        return box;
     }
 
     // Sets a private [SerializeField] field, as the inspector does.

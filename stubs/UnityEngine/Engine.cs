@@ -165,7 +165,7 @@ namespace UnityEngine
         {
             foreach (var b in All<MonoBehaviour>().Where(b => b.started).ToList())
                 if (b.enabled && b.gameObject.activeInHierarchy)
-                    Call(b, method, new object[0]);
+                    Call(b, method);
         }
 
         // Collision messages go to the behaviours on the collider's object and on its parents.
