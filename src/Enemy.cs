@@ -59,7 +59,7 @@ public class Enemy : MonoBehaviour
                 Vector3 targetDir1 = (lookAt.position) - (shootPoint.transform.position);
                 float step1 = rotateSpeedShoot * Time.deltaTime;
 
-                Vector3 newDir1 = Vector3.RotateTowards(transform.forward, targetDir1, step1, 0.0f);
+                Vector3 newDir1 = Vector3.RotateTowards(shootPoint.transform.forward, targetDir1, step1, 0.0f);
                 shootPoint.transform.rotation = Quaternion.LookRotation(newDir1);
             }
 

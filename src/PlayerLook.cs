@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerLook : MonoBehaviour
 {
-    public float mouseSensibilityX = 100, mouseSensibilityY = 100;
+    public float mouseSensibilityX = 2, mouseSensibilityY = 2;
     public float minRotation = -90, maxRotation = 90;
 
 
@@ -24,10 +24,10 @@ public class PlayerLook : MonoBehaviour
 
     void Update()
     {
-        // Sensitivity is scaled by deltaTime, so the same mouse motion turns by different amounts
-        // at different frame rates.
-        float mouseX = Input.GetAxis("Mouse X") * mouseSensibilityX * Time.deltaTime;
-        float mouseY = Input.GetAxis("Mouse Y") * mouseSensibilityY * Time.deltaTime;
+        // Mouse axes are already this frame's movement, so they are not scaled by deltaTime;
+        // timeScale keeps the view still while the pause menu has frozen time.
+        float mouseX = Input.GetAxis("Mouse X") * mouseSensibilityX * Time.timeScale;
+        float mouseY = Input.GetAxis("Mouse Y") * mouseSensibilityY * Time.timeScale;
 
 
         xRotation -= mouseY;

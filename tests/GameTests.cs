@@ -84,6 +84,10 @@ public class GameTests
         Assert.True(Find("Sword").localPosition.x < rest.x - 0.01f);
         Run("x100");
         Assert.Equal(rest.x, Find("Sword").localPosition.x, 3);
+        // At twice the frame rate the same mouse motion comes in halves and turns the body as far.
+        Engine.Step = 0.01f;
+        Run("MouseX=30 x2");
+        Assert.Equal(1, player.forward.z, 3);
     }
 
     [Fact]
@@ -185,9 +189,10 @@ public class GameTests
     [Fact]
     public void PauseBlocksAttacks()
     {
-        var s = Level("Escape", "x1", "Mouse0 Mouse1", "x1", "Escape", "x5");
+        var s = Level("Escape", "x1", "Mouse0 Mouse1 MouseX=45", "x1", "Escape", "x5");
         Assert.Equal("0.00,1.00,3.00", s["crate"]);
         Assert.Equal("shown", s["sword"]);
+        Assert.Equal(1, GameObject.FindGameObjectWithTag("Player").transform.forward.z, 3);
     }
 
     [Fact]
@@ -211,7 +216,7 @@ public class GameTests
         var options = Object.FindObjectsOfType<OptionsMenu>()[0];
         options.ChangeMouseXSensibility(50);
         options.ChangeMouseYSensibility(70);
-        Assert.Equal("100/100", Level()["look"]);
+        Assert.Equal("2/2", Level()["look"]);
     }
 
     [Fact]

@@ -124,7 +124,8 @@ namespace UnityEngine
 
     public static class Engine
     {
-        public const float Step = 0.02f;
+        // A frame's length in seconds; a test may set another frame rate.
+        public static float Step;
         public static readonly List<GameObject> objects = new List<GameObject>();
         public static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         public static int scene;
@@ -139,6 +140,7 @@ namespace UnityEngine
             invokes.Clear();
             contacts.Clear();
             sceneToLoad = null;
+            Step = 0.02f;
             Time.timeScale = 1;
             Time.time = 0;
             Input.held.Clear();
