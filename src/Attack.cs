@@ -135,7 +135,6 @@ public class Attack : MonoBehaviour
 
         hasAttacked = false;
         swordReturned = true;
-        hasAttacked = false;
         sword.transform.GetChild(0).gameObject.SetActive(true);
     }
 

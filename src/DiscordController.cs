@@ -30,7 +30,7 @@ public class DiscordController : MonoBehaviour
     {
         activity.Party.Size.CurrentSize = 0;
         activity.Party.Size.MaxSize = 0;
-        activity.State = string.Format("Main Menu");
+        activity.State = "Main Menu";
         activity.Timestamps.Start = 0;
         activity.Assets.SmallImage = "";
         activity.Assets.SmallText = "";
@@ -47,7 +47,7 @@ public class DiscordController : MonoBehaviour
     {
         activity.Party.Size.CurrentSize = 0;
         activity.Party.Size.MaxSize = 0;
-        activity.State = string.Format("Slashing enemies with my sword");
+        activity.State = "Slashing enemies with my sword";
         activity.Timestamps.Start = 0;
         activity.Assets.SmallImage = "";
         activity.Assets.SmallText = "aRaider";

@@ -112,7 +112,7 @@ public class Enemy : MonoBehaviour
                 {
                     // Shots build up only while the soldier is close and stopped; example:
                     // timeBetweenShoots 1.5 means one shot every 1.5 s of standing in range.
-                    timePassed += 1 * Time.deltaTime;
+                    timePassed += Time.deltaTime;
 
                     if (timePassed >= timeBetweenShoots)
                     {

@@ -67,7 +67,7 @@ public class OptionsMenu : MonoBehaviour
     public void setResolutions(int resolutionIndex)
     {
         Resolution resolution = resolutions[resolutionIndex];
-        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen, resolution.refreshRate); ;
+        Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen, resolution.refreshRate);
     }
 
     public void SetQuality(int qualityIndex)

@@ -18,7 +18,7 @@ public class SwordProjectile : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        transform.Translate(new Vector3(0, 0, 1) * speed * Time.deltaTime);
+        transform.Translate(Vector3.forward * speed * Time.deltaTime);
 
 
         // Right-click again or crouching recalls the sword at once, wherever it is.
