@@ -56,14 +56,14 @@ public class Enemy : MonoBehaviour
         {
             if (typeOfEnemy == typeOfEnemy.soldier)
             {
-                Vector3 targetDir1 = (lookAt.position) - (shootPoint.transform.position);
-                float step1 = rotateSpeedShoot * Time.deltaTime;
+                Vector3 shootTargetDir = lookAt.position - shootPoint.transform.position;
+                float shootStep = rotateSpeedShoot * Time.deltaTime;
 
-                Vector3 newDir1 = Vector3.RotateTowards(shootPoint.transform.forward, targetDir1, step1, 0.0f);
-                shootPoint.transform.rotation = Quaternion.LookRotation(newDir1);
+                Vector3 newShootDir = Vector3.RotateTowards(shootPoint.transform.forward, shootTargetDir, shootStep, 0.0f);
+                shootPoint.transform.rotation = Quaternion.LookRotation(newShootDir);
             }
 
-            Vector3 targetDir = (lookAt.position) - (transform.position);
+            Vector3 targetDir = lookAt.position - transform.position;
             float step = rotateSpeed * Time.deltaTime;
 
             Vector3 newDir = Vector3.RotateTowards(transform.forward, targetDir, step, 0.0f);

@@ -99,13 +99,13 @@ public class Player : MonoBehaviour
     /// <summary>
     /// Damage is ignored while invulnerable; healing always applies.
     /// </summary>
-    public void ChangeHealth(bool isAdding, int Amount)
+    public void ChangeHealth(bool isAdding, int amount)
     {
         if (isAdding)
-            healthBars += Amount;
+            healthBars += amount;
         else if (isVulnerable)
         {
-            healthBars -= Amount;
+            healthBars -= amount;
             playerHit();
 
         }

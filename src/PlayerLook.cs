@@ -42,15 +42,15 @@ public class PlayerLook : MonoBehaviour
         // Keyboard look shares xRotation with the mouse, so both respect the same clamp.
         if (allowKeyboardViewMovement)
         {
-            float horizontaView = Input.GetAxis(horizontalView) * keySensibilityX * Time.deltaTime;
-            float verticalView = Input.GetAxis(this.verticalView) * keySensibilityY * Time.deltaTime;
+            float viewX = Input.GetAxis(horizontalView) * keySensibilityX * Time.deltaTime;
+            float viewY = Input.GetAxis(verticalView) * keySensibilityY * Time.deltaTime;
 
 
-            xRotation -= verticalView;
+            xRotation -= viewY;
             xRotation = Mathf.Clamp(xRotation, minRotation, maxRotation);
 
             transform.localRotation = Quaternion.Euler(xRotation, 0, 0);
-            playerBody.Rotate(Vector3.up * horizontaView);
+            playerBody.Rotate(Vector3.up * viewX);
         }
 
 
